@@ -234,6 +234,7 @@ public class TickInputs //max 255 size
             }
         }
         writer.Put(sameAsLastFlag);
+        if (count == 0) { return; }
         //write first input
         TickInput.Serialize(writer, variable.Inputs[0]);
         for (int i = 1; i < count; i++)

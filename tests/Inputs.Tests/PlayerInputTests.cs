@@ -50,6 +50,7 @@ public class PlayerInputTests
     }
 
     [Theory]
+    [InlineData(0, 0, 9)]
     [InlineData(5, 3, 15)]
     [InlineData(40, 20, 36)]
     public void TickInputsComeBackWithRepeatsLeftOut(int count, int firstB, int bytes)
