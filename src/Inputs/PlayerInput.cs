@@ -208,9 +208,7 @@ public struct TickInput
 
     public override int GetHashCode()
     {
-
-        var hashCode = new System.ValueTuple<float, float, bool, bool, bool, bool, bool, System.ValueTuple<bool, bool>>(MoveX, MoveY, KickDown, Kick, KickUp, RollDown, Roll, (RollUp, ThirdDown));
-        return hashCode.GetHashCode();
+        return (MoveX, MoveY, KickDown, Kick, KickUp, RollDown, Roll, RollUp, ThirdDown).GetHashCode();
     }
 }
 
