@@ -153,35 +153,35 @@ public struct TickInput
 
     public bool ThirdDown;
 
-    public static void Serialize(NetDataWriter writer, TickInput variable)
+    public static void Serialize(NetDataWriter writer, TickInput input)
     {
-        writer.Put((sbyte)(variable.MoveX * 100));
-        writer.Put((sbyte)(variable.MoveY * 100));
+        writer.Put((sbyte)(input.MoveX * 100));
+        writer.Put((sbyte)(input.MoveY * 100));
         byte flags = 0;
-        if(variable.KickDown) { flags |= 1 << 0; }
-        if(variable.Kick) { flags |= 1 << 1; }
-        if(variable.KickUp) { flags |= 1 << 2; }
-        if(variable.RollDown) { flags |= 1 << 3; }
-        if(variable.Roll) { flags |= 1 << 4; }
-        if(variable.RollUp) { flags |= 1 << 5; }
-        if(variable.ThirdDown) { flags |= 1 << 6;}
+        if(input.KickDown) { flags |= 1 << 0; }
+        if(input.Kick) { flags |= 1 << 1; }
+        if(input.KickUp) { flags |= 1 << 2; }
+        if(input.RollDown) { flags |= 1 << 3; }
+        if(input.Roll) { flags |= 1 << 4; }
+        if(input.RollUp) { flags |= 1 << 5; }
+        if(input.ThirdDown) { flags |= 1 << 6;}
         writer.Put(flags);
     }
     public static TickInput Deserialize(NetDataReader reader)
     {
-        TickInput variable;
-        variable.MoveX = reader.GetSByte() / 100.0f;
-        variable.MoveY = reader.GetSByte() / 100.0f;
-        variable.Move = new Vector2(variable.MoveX, variable.MoveY);
+        TickInput input;
+        input.MoveX = reader.GetSByte() / 100.0f;
+        input.MoveY = reader.GetSByte() / 100.0f;
+        input.Move = new Vector2(input.MoveX, input.MoveY);
         byte flags = reader.GetByte();
-        variable.KickDown = (flags & (1 << 0)) != 0;
-        variable.Kick = (flags & (1 << 1)) != 0;
-        variable.KickUp = (flags & (1 << 2)) != 0;
-        variable.RollDown = (flags & (1 << 3)) != 0;
-        variable.Roll = (flags & (1 << 4)) != 0;
-        variable.RollUp = (flags & (1 << 5)) != 0;
-        variable.ThirdDown = (flags & (1 << 6)) != 0;
-        return variable;
+        input.KickDown = (flags & (1 << 0)) != 0;
+        input.Kick = (flags & (1 << 1)) != 0;
+        input.KickUp = (flags & (1 << 2)) != 0;
+        input.RollDown = (flags & (1 << 3)) != 0;
+        input.Roll = (flags & (1 << 4)) != 0;
+        input.RollUp = (flags & (1 << 5)) != 0;
+        input.ThirdDown = (flags & (1 << 6)) != 0;
+        return input;
     }
 
     public override bool Equals(object obj)
@@ -217,16 +217,16 @@ public class TickInputs //max 255 size
     public uint TickId { get; set; }
     //Input list
     public TickInput[] Inputs { get; set; }
-    public static void Serialize(NetDataWriter writer, TickInputs variable)
+    public static void Serialize(NetDataWriter writer, TickInputs tickInputs)
     {
-        writer.Put(variable.TickId);
-        int count = variable.Inputs.Length;
+        writer.Put(tickInputs.TickId);
+        int count = tickInputs.Inputs.Length;
         writer.Put((byte)count);
         uint sameAsLastFlag = 0;
         for (int i = 1; i < count; i++)
         {
             if (i > 32) { break; }
-            if (variable.Inputs[i].Equals(variable.Inputs[i - 1]))
+            if (tickInputs.Inputs[i].Equals(tickInputs.Inputs[i - 1]))
             {
                 sameAsLastFlag |= (uint)(1 << (i - 1));
             }
@@ -234,35 +234,35 @@ public class TickInputs //max 255 size
         writer.Put(sameAsLastFlag);
         if (count == 0) { return; }
         //write first input
-        TickInput.Serialize(writer, variable.Inputs[0]);
+        TickInput.Serialize(writer, tickInputs.Inputs[0]);
         for (int i = 1; i < count; i++)
         {
-            if(i > 32) { TickInput.Serialize(writer, variable.Inputs[i]); continue; }
-            if(!variable.Inputs[i].Equals(variable.Inputs[i-1]))
+            if(i > 32) { TickInput.Serialize(writer, tickInputs.Inputs[i]); continue; }
+            if(!tickInputs.Inputs[i].Equals(tickInputs.Inputs[i-1]))
             {
-                TickInput.Serialize(writer, variable.Inputs[i]);
+                TickInput.Serialize(writer, tickInputs.Inputs[i]);
             }
         }
     }
     public static TickInputs Deserialize(NetDataReader reader)
     {
-        TickInputs variable = new TickInputs();
-        variable.TickId = reader.GetUInt();
+        TickInputs tickInputs = new TickInputs();
+        tickInputs.TickId = reader.GetUInt();
         byte count = reader.GetByte();
         uint sameAsLastFlag = reader.GetUInt();
-        variable.Inputs = new TickInput[count];
-        if (count == 0) { return variable; }
-        variable.Inputs[0] = TickInput.Deserialize(reader);
+        tickInputs.Inputs = new TickInput[count];
+        if (count == 0) { return tickInputs; }
+        tickInputs.Inputs[0] = TickInput.Deserialize(reader);
         for (int i = 1; i < count; i++)
         {
-            if (i > 32) { variable.Inputs[i] = TickInput.Deserialize(reader); continue; }
+            if (i > 32) { tickInputs.Inputs[i] = TickInput.Deserialize(reader); continue; }
             if ((sameAsLastFlag & (1 << (i - 1))) == 0)
             {
-                variable.Inputs[i] = TickInput.Deserialize(reader);
+                tickInputs.Inputs[i] = TickInput.Deserialize(reader);
                 continue;
             }
-            variable.Inputs[i] = variable.Inputs[i - 1];
+            tickInputs.Inputs[i] = tickInputs.Inputs[i - 1];
         }
-        return variable;
+        return tickInputs;
     }
 }
